@@ -1,0 +1,76 @@
+using System;
+using ArchitectureLayer.Architecture;
+using ArchitectureLayer.Services;
+using ATV32DriveV1DeviceServices.src.Tools;
+using ATV32ParametersManager;
+using DD.SysDev.Architecture;
+using DD.SysDev.Device;
+using ParametersManager.Architecture;
+using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Parameters;
+
+namespace ActiveConfigurationSelection
+{
+    public class Conf2Service : FunctionService
+    {
+        public const String _FunctionModelId = "Configuration2Service";
+        private const String MODEL_PATH = "ATV32#DEV#Drive#DeviceModule.CD.ParameterModel";
+        public const String _ServiceId = "Configuration2Service";
+        private readonly IDeviceBrick m_DeviceBrick;
+        private const String _ParametersManagerPortName = "ParametersManagerPort";
+        public const String ReadOnly_PARAMETER_PATH =
+            "MDL#DeviceParameters|CFG#HMI_Column_Info|PRM#ConfReadOnly";
+        private ATV32ParametersManagerPort parametersManager = null;
+        public const String _ConfParametersManagerPath = "MDL#DeviceParameters|CFG#RAM|PRM#CNFS";
+        public const String _ConfModeParameterManagerPath = "MDL#DeviceParameters|CFG#ConfModeInfo|PRM#CONFMODE|ATB#Value";
+
+        public Conf2Service(IArchitectureElement serviceOwner)
+            : base(_FunctionModelId, _ServiceId, serviceOwner)
+        {
+            m_DeviceBrick = (IDeviceBrick) serviceOwner;
+        }
+
+        public void GetActiveConfiguration()
+        {
+            parametersManager = m_DeviceBrick.ParametersManager as ATV32ParametersManagerPort;
+            var parameter = parametersManager.GetElement(_ConfParametersManagerPath);
+            setActiveConfiguration();
+        }
+
+        public void setActiveConfiguration()
+        {
+            var parameter =
+                parametersManager.GetElement(_ConfParametersManagerPath) as IParameter;
+            if (parameter != null)
+            {
+                var value = ParametersManagerTools._GetParameterDefaultValueAttribute(parameter);
+                if (parametersManager.GetAttribute(_ConfModeParameterManagerPath).AsString() == "SINGLE")
+                {
+                    SetEnabledStates();
+                    value.ChangeFrom(this, 1);
+                }
+                else if (value.AsString() != "CNF1")
+                {
+                    SetEnabledStates();
+                    value.ChangeFrom(this, 2);
+                }
+            }
+        }
+
+        public void SetEnabledStates()
+        {
+            if (kernel != null)
+            {
+                var tool = new ConfigurationTools(kernel);
+                tool.SetEnabledStates();
+            }
+        }
+
+        protected override bool ExecuteFunction()
+        {
+            bool result = true;
+            GetActiveConfiguration();
+            return result;
+        }
+    }
+}
