@@ -39,6 +39,8 @@ public static class Program
         (service as Conf1Service)?.SetCheckedStatus();
     }
 
+    public static String Cnfs(DeviceBrick brick) => brick.ParametersManager.GetAttribute(CNFS_PATH)?.AsString() ?? "none";
+
     public static String Status(DeviceBrick brick, String serviceId, String attribute)
     {
         var functions = brick.Kernel.ElementsProvider.GetElement<ParametersManagerBrick>(ConfigurationTools.FUNCTION_MODEL_PATH);
@@ -53,9 +55,9 @@ public static class Program
             return;
         }
         var brick = Host(args.Length > 1 ? args[1] : null);
-        Console.WriteLine("CNFS before: " + (brick.ParametersManager.GetAttribute(CNFS_PATH)?.AsString() ?? "none"));
+        Console.WriteLine("CNFS before: " + Cnfs(brick));
         Start(args[0], brick);
-        Console.WriteLine("CNFS after: " + (brick.ParametersManager.GetAttribute(CNFS_PATH)?.AsString() ?? "none"));
+        Console.WriteLine("CNFS after: " + Cnfs(brick));
         foreach (var id in new[] { Conf1Service._ServiceId, Conf2Service._ServiceId, Conf3Service._ServiceId })
         {
             Console.WriteLine(id + ": checked " + Status(brick, id, "checked") + ", enabled " + Status(brick, id, "enabled"));

@@ -8,8 +8,6 @@ using Xunit;
 // Runs the services as the example host joins them (Program.Host, Program.Start).
 public class ConfServiceTests
 {
-    private static String Cnfs(DeviceBrick brick) => brick.ParametersManager.GetAttribute(Program.CNFS_PATH).AsString();
-
     private static void SetConfMode(DeviceBrick brick, String mode) =>
         brick.ParametersManager.GetAttribute(Conf1Service._ConfModeParameterManagerPath).ChangeFrom(brick, mode);
 
@@ -20,7 +18,7 @@ public class ConfServiceTests
     {
         var brick = Program.Host(null);
         Program.Start(serviceId, brick);
-        Assert.Equal(expected, Cnfs(brick));
+        Assert.Equal(expected, Program.Cnfs(brick));
     }
 
     [Fact]
@@ -29,7 +27,7 @@ public class ConfServiceTests
         var brick = Program.Host(null);
         Program.Start(Conf3Service._ServiceId, brick);
         Program.Start(Conf1Service._ServiceId, brick);
-        Assert.Equal("CNF0", Cnfs(brick));
+        Assert.Equal("CNF0", Program.Cnfs(brick));
         Assert.Equal("True", Program.Status(brick, Conf1Service._ServiceId, "checked"));
         Assert.Equal("False", Program.Status(brick, Conf2Service._ServiceId, "checked"));
         Assert.Equal("False", Program.Status(brick, Conf3Service._ServiceId, "checked"));
@@ -44,7 +42,7 @@ public class ConfServiceTests
         Program.Start(Conf3Service._ServiceId, brick);
         SetConfMode(brick, "SINGLE");
         Program.Start(serviceId, brick);
-        Assert.Equal("CNF0", Cnfs(brick));
+        Assert.Equal("CNF0", Program.Cnfs(brick));
         Assert.Equal("True", Program.Status(brick, Conf1Service._ServiceId, "enabled"));
         Assert.Equal("False", Program.Status(brick, Conf2Service._ServiceId, "enabled"));
         Assert.Equal("False", Program.Status(brick, Conf3Service._ServiceId, "enabled"));
@@ -80,6 +78,6 @@ public class ConfServiceTests
     {
         var brick = new DeviceBrick(null, new ATV32ParametersManagerPort(Program.DEVICE_MODEL_FILE));
         Program.Start(Conf2Service._ServiceId, brick);
-        Assert.Equal("CNF1", Cnfs(brick));
+        Assert.Equal("CNF1", Program.Cnfs(brick));
     }
 }
