@@ -41,11 +41,8 @@ public static class Program
 
     public static String Cnfs(DeviceBrick brick) => brick.ParametersManager.GetAttribute(CNFS_PATH)?.AsString() ?? "none";
 
-    public static String Status(DeviceBrick brick, String serviceId, String attribute)
-    {
-        var functions = brick.Kernel.ElementsProvider.GetElement<ParametersManagerBrick>(ConfigurationTools.FUNCTION_MODEL_PATH);
-        return functions.parameterManagerPort.GetModel("DEV#DriveFunctions").GetConfiguration(serviceId).GetParameter("Status").GetAttribute(attribute).AsString();
-    }
+    public static String Status(DeviceBrick brick, String serviceId, String attribute) =>
+        new ConfigurationTools(brick.Kernel).GetStatusAttribute(serviceId, attribute).AsString();
 
     public static void Main(String[] args)
     {

@@ -2,6 +2,7 @@ using System;
 using ActiveConfigurationSelection;
 using ArchitectureLayer.Architecture;
 using DD.SysDev.Architecture;
+using ParametersManager.Valorizations.Attributes;
 
 namespace ATV32DriveV1DeviceServices.src.Tools
 {
@@ -21,9 +22,15 @@ namespace ATV32DriveV1DeviceServices.src.Tools
         {
             var device = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MODEL_PATH).parameterManagerPort;
             bool enabled = device.GetAttribute(Conf1Service._ConfModeParameterManagerPath).AsString() != "SINGLE";
-            var functions = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(FUNCTION_MODEL_PATH).parameterManagerPort.GetModel("DEV#DriveFunctions");
-            functions.GetConfiguration(Conf2Service._ServiceId).GetParameter("Status").GetAttribute("enabled").ChangeFrom(this, enabled);
-            functions.GetConfiguration(Conf3Service._ServiceId).GetParameter("Status").GetAttribute("enabled").ChangeFrom(this, enabled);
+            GetStatusAttribute(Conf2Service._ServiceId, "enabled").ChangeFrom(this, enabled);
+            GetStatusAttribute(Conf3Service._ServiceId, "enabled").ChangeFrom(this, enabled);
+        }
+
+        // The checked or enabled attribute of a configuration's Status in the function model.
+        public ParameterAttribute GetStatusAttribute(String serviceId, String attribute)
+        {
+            var functions = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(FUNCTION_MODEL_PATH).parameterManagerPort;
+            return functions.GetModel("DEV#DriveFunctions").GetConfiguration(serviceId).GetParameter("Status").GetAttribute(attribute);
         }
     }
 }
