@@ -38,8 +38,6 @@ namespace ActiveConfigurationSelection
         public void GetActiveConfiguration()
         {
             parametersManager = m_DeviceBrick.ParametersManager as ATV32ParametersManagerPort;
-            var parameter = parametersManager.GetElement(_ConfParametersManagerPath);
-           
             setActiveConfiguration();
         }
 
