@@ -66,7 +66,6 @@ namespace ActiveConfigurationSelection
 		
         public bool SetCheckedStatus()
         {
-            bool result = true;
             provider = kernel.ElementsProvider.GetElement<ParametersManagerBrick>("ATV32#FunctionModule#FunctionModule.CD.ParameterModel");
             var conf1 = provider.parameterManagerPort.GetModel("DEV#DriveFunctions").GetConfiguration("Configuration1Service").GetParameter("Status").GetAttribute("checked");
             var conf2 = provider.parameterManagerPort.GetModel("DEV#DriveFunctions").GetConfiguration("Configuration2Service").GetParameter("Status").GetAttribute("checked");
@@ -77,13 +76,12 @@ namespace ActiveConfigurationSelection
             }
             conf2.ChangeFrom(this, false);
             conf3.ChangeFrom(this, false);
-            return result;
+            return true;
         }
         protected override bool ExecuteFunction()
         {
-            bool result = true;
             GetActiveConfiguration();
-            return result;
+            return true;
         }
     }
 }

@@ -67,9 +67,8 @@ namespace ActiveConfigurationSelection
 
         protected override bool ExecuteFunction()
         {
-            bool result = true;
             GetActiveConfiguration();
-            return result;
+            return true;
         }
     }
 }

@@ -68,9 +68,8 @@ namespace ActiveConfigurationSelection
 
         protected override bool ExecuteFunction()
         {
-            bool result = true;
             GetActiveConfiguration();
-            return result;
+            return true;
         }
     }
 }
